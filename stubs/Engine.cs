@@ -163,7 +163,7 @@ public class MonoBehaviour : Component
         if (routine.MoveNext())
         {
             WaitForSeconds wait = routine.Current as WaitForSeconds;
-            Engine.Later(wait == null ? 0 : wait.seconds, () => Step(routine));
+            Engine.Later(wait == null ? Engine.frameTime : wait.seconds, () => Step(routine));
         }
     }
 }
@@ -255,11 +255,6 @@ public static class Engine
 
     public static void Frame()
     {
-        foreach ((float, Action) due in later.Where(action => action.Item1 <= Time.now).ToList())
-        {
-            later.Remove(due);
-            due.Item2();
-        }
         foreach (MonoBehaviour behaviour in Object.FindObjectsOfType<MonoBehaviour>())
         {
             if (!behaviour.started)
@@ -268,6 +263,11 @@ public static class Engine
                 Call(behaviour, "Start");
             }
             Call(behaviour, "Update");
+        }
+        foreach ((float, Action) due in later.Where(action => action.Item1 <= Time.now).ToList())
+        {
+            later.Remove(due);
+            due.Item2();
         }
         Input.touches = new Touch[0];
         Input.keyDown = null;
