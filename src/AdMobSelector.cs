@@ -41,9 +41,6 @@ public class AdMobSelector : MonoBehaviour
         return interstitial.IsLoaded();
     }
 
-    /// <summary>
-    /// Shows the loaded interstitial and loads the next.
-    /// </summary>
     public void ShowInterstital()
     {
         interstitial.Show();

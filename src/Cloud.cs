@@ -20,9 +20,6 @@ public class Cloud : MonoBehaviour
         shakeEnd = Time.time + 1;
     }
 
-    /// <summary>
-    /// The cloud drifts up and away.
-    /// </summary>
     void Consume()
     {
         consumed = true;

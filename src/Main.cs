@@ -358,6 +358,7 @@ public class Main : MonoBehaviour
 
     private void StartGame()
     {
+        StopCoroutine("SpawnNextCloudDelay");
         phase = PhaseEnum.Game;
         // Uses real time, so the 60-second round and the end-screen count-up ignore
         // Time.timeScale.

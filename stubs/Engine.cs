@@ -17,10 +17,6 @@ public class Object
         GameObject copy = ((GameObject)original).Copy(null);
         copy.transform.position = position;
         copy.transform.rotation = rotation;
-        foreach (MonoBehaviour behaviour in copy.GetComponentsInChildren<MonoBehaviour>())
-        {
-            Engine.Call(behaviour, "Awake");
-        }
         return copy;
     }
 
@@ -152,15 +148,23 @@ public class Component : Object
 public class MonoBehaviour : Component
 {
     internal bool started;
+    private List<(string, IEnumerator)> routines = new List<(string, IEnumerator)>();
 
     public void StartCoroutine(string methodName, object value)
     {
-        Step((IEnumerator)Engine.Method(this, methodName).Invoke(this, new[] { value }));
+        IEnumerator routine = (IEnumerator)Engine.Method(this, methodName).Invoke(this, new[] { value });
+        routines.Add((methodName, routine));
+        Step(routine);
     }
 
-    private static void Step(IEnumerator routine)
+    public void StopCoroutine(string methodName)
     {
-        if (routine.MoveNext())
+        routines.RemoveAll(running => running.Item1 == methodName);
+    }
+
+    private void Step(IEnumerator routine)
+    {
+        if (routines.Exists(running => running.Item2 == routine) && routine.MoveNext())
         {
             WaitForSeconds wait = routine.Current as WaitForSeconds;
             Engine.Later(wait == null ? Engine.frameTime : wait.seconds, () => Step(routine));

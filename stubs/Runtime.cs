@@ -94,10 +94,6 @@ public static class Resources
     }
 }
 
-/// <summary>
-/// Writes each value as it is set, a file a key, to a folder outside the project that a test may
-/// move.
-/// </summary>
 public static class PlayerPrefs
 {
     public static string path = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.UserProfile), ".playerprefs");

@@ -5,9 +5,6 @@ using UnityEngine;
 
 public static class Store
 {
-    /// <summary>
-    /// Set by tests alone.
-    /// </summary>
     public static bool answerPaid;
 
     public static void Purchase(string productId, Action<bool> onAnswer)

@@ -197,7 +197,14 @@ public class GameTests
         Scene.Wait(3);
         Assert.Empty(Object.FindObjectsOfType<Cloud>());
         Play();
-        Scene.Wait(60);
+        TapAnswer(false);
+        Scene.Back();
+        Scene.Wait(1);
+        Scene.Tap("Play");
+        TextMesh question = Question();
+        Scene.Wait(2);
+        Assert.Same(question, Question());
+        Scene.Wait(59);
         Scene.Tap("Menu");
         Scene.Wait(1);
         Assert.Contains("Play", Scene.View());
