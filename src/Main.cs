@@ -64,12 +64,12 @@ public class Main : MonoBehaviour
     /// </summary>
     void UpdateMode()
     {
-        currentMode = (Random.Range(0, 10) < 5) ? Mode.Delhi : Mode.Multiply;
+        currentMode = (Random.Range(0, 10) < 5) ? Mode.Divide : Mode.Multiply;
     }
 
     private enum Mode
     {
-        Delhi,
+        Divide,
         Multiply
     }
 
