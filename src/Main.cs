@@ -97,7 +97,7 @@ public class Main : MonoBehaviour
         Localization.Init();
         ApplyLocalization();
 
-        TouchHelper.Instance.OnTouchDown += new System.Action<Vector2, int>(Instance_OnTouchDown);
+        TouchHelper.Instance.OnTouchDown += Instance_OnTouchDown;
         audioSource = GetComponent<AudioSource>();
         buttons = transform.Find("buttons").gameObject;
         highScoreGo = GameObject.Find("HighScore").GetComponent<TextMesh>();
