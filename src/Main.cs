@@ -502,15 +502,14 @@ public class Main : MonoBehaviour
         }
         else
         {
-            int result2;
-            result2 = Random.Range(2, 10);
-            // Division is built from a product: result2 * mul2 / result2 = mul2. The quotient is
+            int divisor = Random.Range(2, 10);
+            // Division is built from a product: divisor * mul2 / divisor = mul2. The quotient is
             // always between 2 and 9, so it is in allAnswers.
             mul2 = Random.Range(2, Mathf.Min(cloudNum + 2, 10));
 
-            Debug.Log(result2 + " " + mul2);
-            result = result2 * mul2;
-            mul1 = result2;
+            Debug.Log(divisor + " " + mul2);
+            result = divisor * mul2;
+            mul1 = divisor;
             trueAnswer = mul2;
             nextScore = 8;
         }
